@@ -132,9 +132,7 @@ public class PerfTest
 
     // compute the actual write time
     TimeSpan writeTime = end - endCtor;
-    // The write time is cut to whole milliseconds before the integer division, so 999 ms over 1000
-    // iterations prints 0. An iterations value of 0 throws DivideByZeroException.
-    Console.WriteLine("Average writing took about " + ((long)writeTime.TotalMilliseconds / iterations)+ " ms");
+    Console.WriteLine("Average writing took about " + (writeTime.TotalMilliseconds / iterations)+ " ms");
 
   }
 }
